@@ -50,18 +50,18 @@ namespace AlphaLog.RegexColumniser.Parser
         {
             // The current buffer of decoded characters
             var charBuffer =
-                (char[])reader.GetType().InvokeMember("charBuffer",
+                (char[])reader.GetType().InvokeMember(FieldName(reader, "charBuffer"),
                     BindingFlags.DeclaredOnly | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField,
                     null, reader, null);
             // The current position in the buffer of decoded characters
             var charPos =
-                (int)reader.GetType().InvokeMember("charPos",
+                (int)reader.GetType().InvokeMember(FieldName(reader, "charPos"),
                     BindingFlags.DeclaredOnly | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField,
                     null, reader, null);
             // The number of bytes that the already-read characters need when encoded.
             var numReadBytes = reader.CurrentEncoding.GetByteCount(charBuffer, 0, charPos);
             var byteLen =
-                (int)reader.GetType().InvokeMember("byteLen",
+                (int)reader.GetType().InvokeMember(FieldName(reader, "byteLen"),
                     BindingFlags.DeclaredOnly | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField,
                     null, reader, null);
             // The number of encoded bytes that are in the current buffer
@@ -70,6 +70,12 @@ namespace AlphaLog.RegexColumniser.Parser
 
             var actualPos = reader.BaseStream.Position - byteLen + numReadBytes;
             return actualPos;
+        }
+
+        // .NET Framework names the StreamReader's fields charBuffer, charPos and byteLen; Mono names them _charBuffer, _charPos and _byteLen
+        private static string FieldName(StreamReader reader, string name)
+        {
+            return reader.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance) != null ? name : "_" + name;
         }
 
         private void Dispose(bool disposing)

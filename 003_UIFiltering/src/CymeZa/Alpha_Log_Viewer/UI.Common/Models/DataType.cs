@@ -1,0 +1,9 @@
+namespace AlphaLog.UI.Common.Models
+{
+    public enum DataType
+    {
+        String,
+        Number,
+        DateTime
+    }
+}
