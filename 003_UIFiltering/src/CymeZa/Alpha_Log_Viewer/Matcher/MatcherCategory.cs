@@ -1,0 +1,9 @@
+namespace AlphaLog.Matcher
+{
+    public enum MatcherCategory
+    {
+        Strings,
+        Numerical,
+        UnixTime
+    }
+}
