@@ -1,3 +1,4 @@
+// The Alpha Log Viewer program's part for the regex columniser plug-in; its SettingsManager stands in for that program's settings manager.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
