@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -16,7 +17,7 @@ namespace AlphaLog.Tests
     public class RegexColumniserTests : IDisposable
     {
         private const string Settings =
-            @"<RegexItems><RegexItem name=""App""><![CDATA[^(?<Time>\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2},\d{3}) (?<Level>[A-Z]+) (?<Thread>\d+) (?<Message>.*)]]><Fields>
+            @"<RegexItems><RegexItem name=""App""><![CDATA[^(?<Time>\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2},\d{3}) (?<Level>[A-Z]+) (?<Thread>[\d.]+) (?<Message>.*)]]><Fields>
                 <Field title=""Time"" dataType=""DateTime"" format=""yyyy-MM-dd HH:mm:ss,fff"" />
                 <Field title=""Level"" dataType=""String"" />
                 <Field title=""Thread"" dataType=""Number"" />
@@ -61,8 +62,17 @@ namespace AlphaLog.Tests
                 columnizer.Subscribe(second.Add);
 
                 columnizer.Update();
-                File.AppendAllText(_log, "2026-12-01 09:15:05,730 INFO 4 served\n");
-                columnizer.Update();
+                File.AppendAllText(_log, "2026-12-01 09:15:05,730 INFO 4.5 served\n");
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    columnizer.Update();
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
 
                 Assert.Equal(3, first.Count);
                 Assert.Equal(first, second);
@@ -70,6 +80,7 @@ namespace AlphaLog.Tests
                 Assert.Equal(12.0, first[1]["Thread"]);
                 Assert.Equal("failed   at Handle()", first[1]["Message"]);
                 Assert.Equal("served", first[2]["Message"]);
+                Assert.Equal(4.5, first[2]["Thread"]);
             }
         }
 

@@ -64,6 +64,13 @@ namespace AlphaLog.Tests
             Assert.False(vm.HasUnSavedChanges);
             Assert.Equal(new[] { "First", "Second" }, database.GetItems().Select(r => r.SettingsName).OrderBy(n => n));
             Assert.Equal("^(?<Level>[A-Z]+) (?<Message>.*)", database.GetItems().First(r => r.SettingsName == "First").Value);
+
+            vm.RegexItems[0].Name = "Renamed";
+            vm.AddRegexCommand.Execute(null);
+            vm.SelectedRegexItem.Name = "Third";
+            vm.SaveRegexCommand.Execute(null);
+            Assert.False(vm.AddingNewRegex);
+            Assert.Equal(new[] { "Renamed", "Second", "Third" }, database.GetItems().Select(r => r.SettingsName).OrderBy(n => n));
         }
 
         [Fact]

@@ -121,6 +121,11 @@ namespace AlphaLog.RegexColumniser.ViewModels
         private void SaveExecuted()
         {
             HasUnSavedChanges = false;
+            if (AddingNewRegex && SelectedRegexItem.HasUnSavedChanges)
+            {
+                AddExecuted();
+            }
+
             AddingNewRegex = false;
             RegexItems.ToList().ForEach(i => i.SaveChanges());
             _database.Store(RegexItems.Where(f => !f.HasErrors).Select(r => r.Item).ToArray());

@@ -79,7 +79,7 @@ namespace AlphaLog.RegexColumniser
                             temp[field.Title] = groups[field.Title].Value;
                             break;
                         case DataType.Number:
-                            temp[field.Title] = double.Parse(groups[field.Title].Value);
+                            temp[field.Title] = double.Parse(groups[field.Title].Value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case DataType.DateTime:
                             temp[field.Title] = DateTime.ParseExact(groups[field.Title].Value, field.Format,

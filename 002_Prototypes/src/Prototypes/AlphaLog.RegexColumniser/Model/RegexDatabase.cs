@@ -35,10 +35,10 @@ namespace AlphaLog.RegexColumniser.Model
 
         protected override void StoreCore(IEnumerable<RegexItem> items)
         {
-            var removeItems = _regexItems.Values.Except(items);
+            var removeItems = _regexItems.Where(p => p.Key != p.Value.SettingsName || !items.Contains(p.Value));
             foreach (var r in removeItems.ToList())
             {
-                _regexItems.Remove(r.SettingsName);
+                _regexItems.Remove(r.Key);
             }
 
             foreach (var regexItem in items)

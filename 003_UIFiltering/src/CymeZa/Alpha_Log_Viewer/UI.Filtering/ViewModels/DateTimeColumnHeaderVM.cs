@@ -123,6 +123,7 @@ namespace AlphaLog.UI.Filtering.ViewModels
         protected override void Validate()
         {
             Refresh();
+            var hadErrors = HasErrors;
             if (!ErrorsCollection.TryGetValue(nameof(FilteringTextBox), out List<string> errorValues))
             {
                 errorValues = new List<string>();
@@ -138,7 +139,7 @@ namespace AlphaLog.UI.Filtering.ViewModels
             }
 
             ErrorsCollection[nameof(FilteringTextBox)] = errorValues;
-            if (errorValues.Count > 0)
+            if (hadErrors || errorValues.Count > 0)
             {
                 OnErrorsChanged(nameof(FilteringTextBox));
             }
@@ -157,7 +158,7 @@ namespace AlphaLog.UI.Filtering.ViewModels
                 hasErros = false;
                 previous = FilteringTextBox;
                 var matches = validate.Match(FilteringTextBox);
-                if (matches.Success)
+                if (matches.Success && DateTime.TryParse(matches.Groups["From"].Value, out _))
                 {
                     var from = matches.Groups["From"].Value;
                     var o = matches.Groups["Operator"].Value.Trim();
@@ -192,6 +193,11 @@ namespace AlphaLog.UI.Filtering.ViewModels
                             hasErros = true;
                         }
                     }
+                }
+                else if (FilteringTextBox == string.Empty)
+                {
+                    FromIsEnabled = false;
+                    ToIsEnabled = false;
                 }
                 else
                 {
