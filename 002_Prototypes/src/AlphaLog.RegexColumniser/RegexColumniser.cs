@@ -31,26 +31,26 @@ namespace AlphaLog.RegexColumniser
         {
             if (disposed) throw new ObjectDisposedException(typeof(RegexColumniser).Name);
 
-            var temp = new Dictionary<string, Type>();
+            var columns = new Dictionary<string, Type>();
             foreach (var field in _currentRegex.Fields)
             {
                 switch (field.DataType)
                 {
                     case DataType.String:
-                        temp.Add(field.Title, typeof(string));
+                        columns.Add(field.Title, typeof(string));
                         break;
                     case DataType.Number:
-                        temp.Add(field.Title, typeof(double));
+                        columns.Add(field.Title, typeof(double));
                         break;
                     case DataType.DateTime:
-                        temp.Add(field.Title, typeof(DateTime));
+                        columns.Add(field.Title, typeof(DateTime));
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
             }
 
-            return temp;
+            return columns;
         }
 
         protected override void UpdateCore(IObserver<Dictionary<string, object>> observer)
@@ -65,24 +65,24 @@ namespace AlphaLog.RegexColumniser
 
         private Dictionary<string, object> ColumnizeEntry(string entry)
         {
-            var temp = new Dictionary<string, object>();
-            var matches = _currentRegex.Regex.Match(entry);
-            if (matches.Success)
+            var row = new Dictionary<string, object>();
+            var match = _currentRegex.Regex.Match(entry);
+            if (match.Success)
             {
-                var groups = matches.Groups;
+                var groups = match.Groups;
 
                 foreach (var field in _currentRegex.Fields)
                 {
                     switch (field.DataType)
                     {
                         case DataType.String:
-                            temp[field.Title] = groups[field.Title].Value;
+                            row[field.Title] = groups[field.Title].Value;
                             break;
                         case DataType.Number:
-                            temp[field.Title] = double.Parse(groups[field.Title].Value, System.Globalization.CultureInfo.InvariantCulture);
+                            row[field.Title] = double.Parse(groups[field.Title].Value, System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         case DataType.DateTime:
-                            temp[field.Title] = DateTime.ParseExact(groups[field.Title].Value, field.Format,
+                            row[field.Title] = DateTime.ParseExact(groups[field.Title].Value, field.Format,
                                 System.Globalization.CultureInfo.InvariantCulture);
                             break;
                         default:
@@ -90,7 +90,7 @@ namespace AlphaLog.RegexColumniser
                     }
                 }
 
-                return temp;
+                return row;
             }
             throw new InvalidDataException(string.Format("The RegEx could not parse the log entry, log entry = {0}", entry));
         }

@@ -23,7 +23,7 @@ namespace AlphaLog.RegexColumniser
         /// </remarks>
         public override bool CanColumnize(string filePath)
         {
-            bool ouput;
+            bool output;
             try
             {
                 var lines = File.ReadAllLines(filePath);
@@ -32,13 +32,13 @@ namespace AlphaLog.RegexColumniser
                     return false;
                 }
                 GetValidRegex(lines[0]);
-                ouput = true;
+                output = true;
             }
             catch (InvalidOperationException)
             {
-                ouput = false;
+                output = false;
             }
-            return ouput;
+            return output;
         }
 
         protected override IColumnizer DoCreate(string filePath)

@@ -67,9 +67,7 @@ namespace AlphaLog.RegexColumniser.Parser
             // The number of encoded bytes that are in the current buffer
             // The actual position is the position the stream is at minus whatever is in
             // the buffer, plus the bytes already read
-
-            var actualPos = reader.BaseStream.Position - byteLen + numReadBytes;
-            return actualPos;
+            return reader.BaseStream.Position - byteLen + numReadBytes;
         }
 
         // .NET Framework names the StreamReader's fields charBuffer, charPos and byteLen; Mono names them _charBuffer, _charPos and _byteLen
@@ -92,8 +90,8 @@ namespace AlphaLog.RegexColumniser.Parser
 
         private string ReadLogEntries(StreamReader stream)
         {
-            String logEntry = null;
-            var actualPosition = (long)0;
+            string logEntry = null;
+            var actualPosition = 0L;
             do
             {
                 actualPosition = GetActualPosition(stream);

@@ -141,9 +141,9 @@ namespace AlphaLog.RegexColumniser.ViewModels
             }
         }
 
-        private void RemoveField(SourceFieldVM obj)
+        private void RemoveField(SourceFieldVM field)
         {
-            Fields.Remove(obj);
+            Fields.Remove(field);
         }
     }
 }
