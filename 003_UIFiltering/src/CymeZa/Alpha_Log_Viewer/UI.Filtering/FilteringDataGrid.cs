@@ -46,7 +46,7 @@ namespace AlphaLog.UI.Filtering
 
         protected override void OnAutoGeneratingColumn(DataGridAutoGeneratingColumnEventArgs e)
         {
-            ColumnHeaderVM vm = null;
+            ColumnHeaderVM vm;
             if (e.PropertyType == typeof(DateTime))
             {
                 vm = new DateTimeColumnHeaderVM(e.PropertyName, Columns);

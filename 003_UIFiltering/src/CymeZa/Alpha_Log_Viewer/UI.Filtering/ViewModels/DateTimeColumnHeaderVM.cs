@@ -13,21 +13,21 @@ namespace AlphaLog.UI.Filtering.ViewModels
 {
     public class DateTimeColumnHeaderVM : ColumnHeaderVM
     {
-        private const string dateTimeRangeRegix = "(?x) # ignore pattern whitespace\r\n^(?n) # Captures only explicit groups\r\n(?<From>\\d{2}[/-]\\d{2}[/-]\\d{4}(\\s\\d{1,2}\\:\\d{1,2}\\:\\d{1,2}(\\.\\d{3})?)?)\r\n(?<Operator>\\s+[-><])\r\n(?<To>\\s+\\d{2}[/-]\\d{2}[/-]\\d{4}(\\s\\d{1,2}\\:\\d{1,2}\\:\\d{1,2}(\\.\\d{3})?)?)?";
+        private const string dateTimeRangeRegex = "(?x) # ignore pattern whitespace\r\n^(?n) # Captures only explicit groups\r\n(?<From>\\d{2}[/-]\\d{2}[/-]\\d{4}(\\s\\d{1,2}\\:\\d{1,2}\\:\\d{1,2}(\\.\\d{3})?)?)\r\n(?<Operator>\\s+[-><])\r\n(?<To>\\s+\\d{2}[/-]\\d{2}[/-]\\d{4}(\\s\\d{1,2}\\:\\d{1,2}\\:\\d{1,2}(\\.\\d{3})?)?)?";
 
         private DateTime fromDateTime;
 
         private bool fromIsEnabled;
 
-        private bool hasErros;
+        private bool hasError;
 
         private DateTime toDateTime;
 
         private bool toIsEnabled;
 
-        private readonly Regex validate = new Regex(dateTimeRangeRegix);
+        private readonly Regex validate = new Regex(dateTimeRangeRegex);
 
-        private string errors = string.Empty;
+        private string error = string.Empty;
 
         private string previous = string.Empty;
 
@@ -133,9 +133,9 @@ namespace AlphaLog.UI.Filtering.ViewModels
                 errorValues.Clear();
             }
 
-            if (hasErros)
+            if (hasError)
             {
-                errorValues.Add(errors);
+                errorValues.Add(error);
             }
 
             ErrorsCollection[nameof(FilteringTextBox)] = errorValues;
@@ -149,48 +149,48 @@ namespace AlphaLog.UI.Filtering.ViewModels
         {
             if (FilteringTextBox == string.Empty)
             {
-                hasErros = false;
-                errors = string.Empty;
+                hasError = false;
+                error = string.Empty;
             }
 
             if (FilteringTextBox != previous)
             {
-                hasErros = false;
+                hasError = false;
                 previous = FilteringTextBox;
-                var matches = validate.Match(FilteringTextBox);
-                if (matches.Success && DateTime.TryParse(matches.Groups["From"].Value, out _))
+                var match = validate.Match(FilteringTextBox);
+                if (match.Success && DateTime.TryParse(match.Groups["From"].Value, out _))
                 {
-                    var from = matches.Groups["From"].Value;
-                    var o = matches.Groups["Operator"].Value.Trim();
-                    var to = matches.Groups["To"].Value;
+                    var from = match.Groups["From"].Value;
+                    var rangeOperator = match.Groups["Operator"].Value.Trim();
+                    var to = match.Groups["To"].Value;
 
-                    if (o == ">")
+                    if (rangeOperator == ">")
                     {
                         FromIsEnabled = true;
                         ToIsEnabled = false;
                         FromDateTime = DateTime.Parse(from);
                     }
 
-                    if (o == "<")
+                    if (rangeOperator == "<")
                     {
                         FromIsEnabled = false;
                         ToIsEnabled = true;
                         ToDateTime = DateTime.Parse(from);
                     }
 
-                    if (o == "-")
+                    if (rangeOperator == "-")
                     {
-                        if (DateTime.TryParse(to, out var t2))
+                        if (DateTime.TryParse(to, out var toDate))
                         {
                             FromIsEnabled = true;
                             ToIsEnabled = true;
                             FromDateTime = DateTime.Parse(from);
-                            ToDateTime = t2;
+                            ToDateTime = toDate;
                         }
                         else
                         {
-                            errors = "Invalid format: must specify to date when using the - operator";
-                            hasErros = true;
+                            error = "Invalid format: must specify to date when using the - operator";
+                            hasError = true;
                         }
                     }
                 }
@@ -201,8 +201,8 @@ namespace AlphaLog.UI.Filtering.ViewModels
                 }
                 else
                 {
-                    errors = "Invalid format: dd/MM/yyyy hh:mm:ss.fff -,<,> dd/MM/yyyy hh:mm:ss.fff";
-                    hasErros = true;
+                    error = "Invalid format: dd/MM/yyyy hh:mm:ss.fff -,<,> dd/MM/yyyy hh:mm:ss.fff";
+                    hasError = true;
                 }
             }
         }
