@@ -32,7 +32,7 @@ namespace AlphaLog.RegexColumniser.Parser
 
             do
             {
-                var entry = ReadLogEntries(_streamReader);
+                var entry = ReadLogEntry(_streamReader);
                 if (!string.IsNullOrEmpty(entry))
                 {
                     logEntries.Add(entry);
@@ -88,7 +88,7 @@ namespace AlphaLog.RegexColumniser.Parser
             }
         }
 
-        private string ReadLogEntries(StreamReader stream)
+        private string ReadLogEntry(StreamReader stream)
         {
             string logEntry = null;
             var actualPosition = 0L;
